@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EnemyCreate : MonoBehaviour
+{
+    public int Level = 1;
+}
