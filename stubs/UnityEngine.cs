@@ -249,7 +249,7 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-        // Public as in the engine, where it is an event.
+        // An event in the engine; the scripts only add and remove handlers.
         public static LogCallback logMessageReceived;
 
         // A setting of this stand-in: the folder the game may write to.
