@@ -106,10 +106,9 @@ namespace UnityEngine
         // Calls a message by name at any access level, on a live and enabled MonoBehaviour.
         internal static void Call(Component component, string methodName, params object[] args)
         {
-            MethodInfo method = component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null);
-            if (component is MonoBehaviour behaviour && behaviour.enabled && component != null && method != null)
+            if (component is MonoBehaviour behaviour && behaviour.enabled && component != null)
             {
-                method.Invoke(component, args);
+                component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null)?.Invoke(component, args);
             }
         }
 
