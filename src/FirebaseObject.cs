@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Signs in to Firebase Auth with the Play Games tokens and logs Analytics events. Kept across
-/// scene loads.
+/// scene loads; a copy that a reloaded scene brings is destroyed.
 /// </summary>
 public class FirebaseObject : MonoBehaviour
 {
@@ -13,6 +13,11 @@ public class FirebaseObject : MonoBehaviour
 
     void Awake()
     {
+        if (Instance != null && Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         Instance = this;
         DontDestroyOnLoad(gameObject);
     }

@@ -7,7 +7,12 @@ public class LevelController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // The last Start to run sets instance. The object survives scene loads.
+        // The first instance survives scene loads; the copy that a reloaded scene brings is destroyed.
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         instance = this;
         DontDestroyOnLoad(gameObject);
     }

@@ -207,6 +207,8 @@ public class PlayerController : MonoBehaviour
             {
                 isAttack2 = false;
                 isAttack1 = false;
+                isAttack3 = false;
+                isAttack4 = false;
                 PlayerAnimator.SetBool("Damage", true);
                 IsDamaged = false;
             }
@@ -255,6 +257,7 @@ public class PlayerController : MonoBehaviour
                 else
                 {
                     IsWalk = true;
+                    IsRuuning = false;
                     moveSpeed = .7f;
                     PlayerAnimator.SetBool("Run", false);
                     PlayerAnimator.SetBool("Walk", true);
