@@ -19,7 +19,7 @@ public class MoveOffSetController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (PlayerController.IsRuuning)
+        if (PlayerController.IsRunning)
         {
             // Offset keeps growing while the player runs, scrolling the texture horizontally.
             offset += speed * Time.deltaTime;

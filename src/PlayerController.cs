@@ -23,13 +23,13 @@ public class PlayerController : MonoBehaviour
     public Button buttonAttack, buttonSpecial;
     public Joystick JoystickTouch;
     public bool IsWalk;
-    public static bool IsRuuning;
+    public static bool IsRunning;
     [SerializeField] public bool IsAttack, IsAttackSpecial, IsDead, IsDamaged;
     bool isAttack1, isAttack2, isAttack3, isAttack4;
     bool onTrigger;
     public int nextNevelEney = 5;
     public int countDownEnemy;
-    float timeRecouve = 5;
+    float timeRecover = 5;
     Vector3 targetAngles;
     float timeTempSpecial, timeTempAttack;
     GooglePlayGame google;
@@ -149,7 +149,7 @@ public class PlayerController : MonoBehaviour
             {
                 turnLeft = false;
                 turnRight = true;
-                transform.Rotate(0f, 180f, 0f); ;
+                transform.Rotate(0f, 180f, 0f);
             }
             powerBar.UpdateBar(statusController.currentMP, statusController.MaxMP);
 
@@ -198,7 +198,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            // MovePlayer runs before the Damage flag is set below. Its CamMove check therefore
+            // MovePlayer runs before the Damage flag is set below. Its CanMove check therefore
             // sees the flag left from the previous frame, and movement and turning are blocked for
             // one frame after a hit.
             MovePlayer();
@@ -219,10 +219,10 @@ public class PlayerController : MonoBehaviour
             // Only yaw is kept, which removes any x or z tilt from the 180 degree facing turns.
             transform.rotation = Quaternion.Euler(0.0f, transform.rotation.eulerAngles.y, 0.0f);
             // Regenerates 1 HP every 5 seconds while alive.
-            timeRecouve -= Time.deltaTime;
-            if (timeRecouve <= 0)
+            timeRecover -= Time.deltaTime;
+            if (timeRecover <= 0)
             {
-                timeRecouve = 5;
+                timeRecover = 5;
                 statusController.AddHealth(1);
             }
             if (countDownEnemy >= nextNevelEney)
@@ -243,13 +243,13 @@ public class PlayerController : MonoBehaviour
     {
         if (JoystickTouch.Vertical != 0 || JoystickTouch.Horizontal != 0)
         {
-            if (!IsAttack && !IsAttackSpecial && CamMove())
+            if (!IsAttack && !IsAttackSpecial && CanMove())
             {
                 // A horizontal tilt of 0.6 or more in either direction runs at 1.8. Anything less
                 // walks at 0.7.
                 if (JoystickTouch.Horizontal >= 0.6 || JoystickTouch.Horizontal <= -0.6)
                 {
-                    IsRuuning = true;
+                    IsRunning = true;
                     moveSpeed = 1.8f;
                     PlayerAnimator.SetBool("Walk", false);
                     PlayerAnimator.SetBool("Run", true);
@@ -257,7 +257,7 @@ public class PlayerController : MonoBehaviour
                 else
                 {
                     IsWalk = true;
-                    IsRuuning = false;
+                    IsRunning = false;
                     moveSpeed = .7f;
                     PlayerAnimator.SetBool("Run", false);
                     PlayerAnimator.SetBool("Walk", true);
@@ -277,13 +277,13 @@ public class PlayerController : MonoBehaviour
                     MoveOffSetController.speed = -0.00033333333f;
                 }
                 // While running, vertical speed is 1.8 * 1.3 = 2.34.
-                transform.Translate(Vector2.up * JoystickTouch.Vertical * (IsRuuning ? moveSpeed * 1.3f : moveSpeed) * Time.deltaTime);
+                transform.Translate(Vector2.up * JoystickTouch.Vertical * (IsRunning ? moveSpeed * 1.3f : moveSpeed) * Time.deltaTime);
             }
         }
         else
         {
             IsWalk = false;
-            IsRuuning = false;
+            IsRunning = false;
             PlayerAnimator.SetBool("Run", false);
             PlayerAnimator.SetBool("Walk", false);
             MoveOffSetController.speed = 0;
@@ -291,7 +291,7 @@ public class PlayerController : MonoBehaviour
 
         // Facing flips only when no attack, special or damage state is active, so it cannot turn
         // in the middle of an attack.
-        if (JoystickTouch.Horizontal > 0 && !turnRight && CamMove())
+        if (JoystickTouch.Horizontal > 0 && !turnRight && CanMove())
         {
             Debug.Log("turnRight");
             turnRight = true;
@@ -299,7 +299,7 @@ public class PlayerController : MonoBehaviour
             transform.Rotate(0f, 180f, 0f);
 
         }
-        else if (JoystickTouch.Horizontal < 0 && !turnLeft && CamMove())
+        else if (JoystickTouch.Horizontal < 0 && !turnLeft && CanMove())
         {
             Debug.Log("turnLeft");
             turnRight = false;
@@ -432,7 +432,7 @@ public class PlayerController : MonoBehaviour
         }
     }
 
-    bool CamMove()
+    bool CanMove()
     {
         if (!IsAttack && !IsAttackSpecial && PlayerAnimator.GetBool("AtkC1") == false && PlayerAnimator.GetBool("AtkC2") == false && PlayerAnimator.GetBool("AtkC3") == false && PlayerAnimator.GetBool("AtkC4") == false && PlayerAnimator.GetBool("AtkSp") == false && PlayerAnimator.GetBool("Damage") == false)
         {
