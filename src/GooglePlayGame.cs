@@ -65,11 +65,11 @@ public class GooglePlayGame : MonoBehaviour
     /// On failure or exception GoogleId falls back to _advId and the other fields become empty
     /// strings, so callers never see null here.
     /// </summary>
-    private void AuthentuicateCallBack(bool success, string menssage)
+    private void AuthenticateCallback(bool success, string message)
     {
         try
         {
-            Debug.Log($"(PlayService) Authenticate: {success} - Menssage: {menssage}");
+            Debug.Log($"(PlayService) Authenticate: {success} - Menssage: {message}");
             if (success)
             {
                 ServerAuthCode = PlayGamesPlatform.Instance.GetServerAuthCode();
@@ -132,7 +132,7 @@ public class GooglePlayGame : MonoBehaviour
         else
         {
             Debug.Log("(PlayService) SignIn");
-            PlayGamesPlatform.Instance.Authenticate(AuthentuicateCallBack, silent);
+            PlayGamesPlatform.Instance.Authenticate(AuthenticateCallback, silent);
         }
     }
 
