@@ -197,7 +197,7 @@ public static class Example
         return $"x={F(player.position.x)} y={F(player.position.y)} facing={(player.rotation.eulerAngles.y == 180 ? "left" : "right")}"
             + $" HP={F(PlayerStatus.currentHP)}/{F(PlayerStatus.MaxHP)} MP={F(PlayerStatus.currentMP)}/{F(PlayerStatus.MaxMP)}"
             + $" enemy={(InReach == null ? "-" : F(InReach.currentHP))} kills={Player.countDownEnemy} level={EnemyCreate.Level}"
-            + $" XP={F(PlayerStatus.experience)} wall={F(GameUI.CurrenWalltHealth)} bg={F(Background.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x)}"
+            + $" XP={F(PlayerStatus.experience)} wall={F(GameUI.CurrentWallHealth)} bg={F(Background.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x)}"
             + $" scale={F(Time.timeScale)} google={Google.GoogleId}";
     }
 

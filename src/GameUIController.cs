@@ -5,19 +5,19 @@ public class GameUIController : MonoBehaviour
     private TextMoveFade textMove;
 
     public SimpleHealthBar WallHealthBar;
-    private float currenWalltHealth;
+    private float currentWallHealth;
 
     /// <summary>
     /// Setter caps health at StartingWallHealth but sets no lower bound. Starting at 1000, a 1200
     /// hit leaves -200.
     /// </summary>
-    public float CurrenWalltHealth { 
-        get => currenWalltHealth;
+    public float CurrentWallHealth { 
+        get => currentWallHealth;
         set { 
-            currenWalltHealth = value;
-            if (currenWalltHealth >= StartingWallHealth)
+            currentWallHealth = value;
+            if (currentWallHealth >= StartingWallHealth)
             {
-                currenWalltHealth = StartingWallHealth;
+                currentWallHealth = StartingWallHealth;
             }
         }
     }
@@ -37,22 +37,22 @@ public class GameUIController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        currenWalltHealth = StartingWallHealth;
+        currentWallHealth = StartingWallHealth;
         textMove = GetComponent<TextMoveFade>();
     }
 
     // Update is called once per frame
     void Update()
     {
-        WallHealthBar.UpdateBar(currenWalltHealth, StartingWallHealth);
+        WallHealthBar.UpdateBar(currentWallHealth, StartingWallHealth);
     }
 
     public void GiveDamage(float damage)
     {
-        CurrenWalltHealth -= damage;
+        CurrentWallHealth -= damage;
         // Reads the field after the setter has capped it. Health is never raised back to zero, so
         // every later hit also shows the text.
-        if(currenWalltHealth <= 0)
+        if(currentWallHealth <= 0)
         {
             textMove.ShowTextOnScreen("Game Over!", 4);
         }
